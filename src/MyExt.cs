@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using static Peltelix.HelperFarmer.Utils;
 
 namespace Peltelix.HelperFarmer
@@ -26,5 +27,7 @@ namespace Peltelix.HelperFarmer
 
       return null;
     }
+
+    public static Vector2 xz(this Vector3 vector) => new Vector2(vector.x, vector.z);
   }
 }

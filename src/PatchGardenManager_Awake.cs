@@ -104,7 +104,7 @@ namespace Peltelix.HelperFarmer
                 .Instructions();
         }
 
-        [HarmonyPatch(typeof(FurnitureManager), "PlaceFurnitureServerRpc", new Type[] { typeof(uint), typeof(Vector3), typeof(Quaternion), typeof(Unity.Netcode.ServerRpcParams) })]
+        [HarmonyPatch(typeof(FurnitureManager), "PlaceFurnitureServerRpc", new System.Type[] { typeof(uint), typeof(Vector3), typeof(Quaternion), typeof(Unity.Netcode.ServerRpcParams) })]
         [HarmonyTranspiler]
         [HarmonyDebug]
         static IEnumerable<CodeInstruction> PlaceFurnitureServerRpc(IEnumerable<CodeInstruction> instructions)

@@ -32,3 +32,25 @@ var beds = GardenManager.Instance.gardenBeds;
 beds[0].PlowBedServerRpc(1);
 Console.WriteLine($"One hoe stroke on bed 1: {beds[0].state.Value}");
 
+var farmer = (HelperCleaner)houses[1].helper;
+var container = farmer.containerRef.containerNet;
+container.AddItem(new Item { dataId = 302, durability = 50 });
+container.AddItem(new Item { dataId = 303, durability = 100, charge = 10 });
+container.AddItem(new Item { dataId = 280, amount = 2 });
+farmer.Activate();
+Console.WriteLine("The Helper Farmer gets a hoe, a watering can and two fertilizers, and is activated.");
+string state = null;
+for (var second = 0; second < 60 && (state == null || state != "HelperFarmerNestSittingState"); second++)
+{
+  Time.Pass(1);
+  if (farmer.currentStateName != state)
+    Console.WriteLine($"  {Time.time,4:0}s {state = farmer.currentStateName} at {farmer.transform.position}");
+}
+for (var i = 0; i < beds.Length; i++)
+  Console.WriteLine($"Bed {i + 1}: {beds[i].state.Value}, watered {beds[i].isWatered.Value}, fertilized {beds[i].isFertilized.Value}");
+foreach (var item in container.items)
+  Console.WriteLine($"In the container: item {item.dataId}, durability {item.durability}, charge {item.charge}, amount {item.amount}");
+
+farmer.Deactivate();
+Time.Pass(2);
+Console.WriteLine($"Deactivated: {farmer.currentStateName}, activated {farmer.isActivated}, at {farmer.transform.position}, nest at {farmer.defaultPos}");

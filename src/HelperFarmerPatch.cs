@@ -89,6 +89,10 @@ namespace Peltelix.HelperFarmer
         return true;
       }
 
+      // A container that has become full stops the farmer until space frees up.
+      if (__instance.containerRef.containerNet.IsFull() && !(smValue.CurrentState is HelperFarmerFullInventoryState))
+        smValue.ChangeState(new HelperFarmerFullInventoryState(smValue));
+
       // Full inventory ends once space frees up again.
       if (smValue.CurrentState is HelperFarmerFullInventoryState &&
           !__instance.containerRef.containerNet.IsFull())

@@ -73,4 +73,84 @@ public class JobTests : IDisposable
     var loaded = UnityEngine.Object.FindObjectsOfType<HelperHouse>().Single(house => house.transform.parent == FurnitureManager.Instance.furnitureParent);
     Assert.Equal((Green, 8765, Green, Green, "Helper Farmer", "InteractiveNameHelperFarmer"), Look(loaded));
   }
+
+  [Fact]
+  public void AnActivatedFarmerHoesWatersAndFertilizesEveryPlowedBed_ThenSitsInItsNest()
+  {
+    var farmer = Farmer(Hoe(50), Can(10), Fertilizer(3));
+    farmer.Activate();
+    Assert.True(Until(() => farmer.currentStateName == Nest));
+    Assert.All(beds, bed => Assert.Equal((GardenBed.State.Hoed, true, true), (bed.state.Value, bed.isWatered.Value, bed.isFertilized.Value)));
+    Assert.Equal(new[] { (302, 47, 0), (303, 97, 7) }, farmer.containerRef.containerNet.items.Select(item => ((int)item.dataId, item.durability, item.charge)));
+    Assert.Equal(farmer.defaultPos, farmer.transform.position);
+  }
+
+  [Fact]
+  public void FarmStep_NeedsAnActiveFarmerWithAHoe_RemovesAWornHoe_LeavesABedDryWithAnEmptyCan()
+  {
+    var inactive = Farmer(Hoe(50));
+    var withoutHoe = Farmer(Can(10));
+    withoutHoe.Activate();
+    Time.Pass(3);
+    Assert.Equal((Nest, Nest), (StateName(inactive), StateName(withoutHoe)));
+
+    var farmer = Farmer(Hoe(1), Can(0));
+    farmer.Activate();
+    Assert.True(Until(() => farmer.currentStateName == Nest));
+    Assert.Equal((GardenBed.State.Hoed, false, GardenBed.State.Plowed), (beds[0].state.Value, beds[0].isWatered.Value, beds[1].state.Value));
+    Assert.Equal((ushort)303, farmer.containerRef.containerNet.items.Single().dataId);
+  }
+
+  [Fact]
+  public void DeactivatedWhileWalkingItGoesHome_ActivatedOnTheWayItGoesBackToWork()
+  {
+    var farmer = Farmer(Hoe(50));
+    farmer.Activate();
+    Assert.True(Until(() => farmer.currentStateName == Walk));
+    Assert.Contains(farmer, HelpersManager.Instance.taskList);
+
+    farmer.Deactivate();
+    Assert.Equal(("HelperFarmerMoveToDefaultPosState", false), (StateName(farmer), farmer.isActivated));
+    Assert.DoesNotContain(farmer, HelpersManager.Instance.taskList);
+
+    farmer.Activate();
+    Assert.Equal(Walk, StateName(farmer));
+  }
+
+  [Fact]
+  public void AFullContainerStopsTheFarmerUntilSpaceFrees_AChangeWhileWalkingRestartsTheWalk()
+  {
+    var farmer = Farmer(Hoe(50));
+    var container = farmer.containerRef.containerNet;
+    farmer.Activate();
+    Assert.True(Until(() => farmer.currentStateName == Walk));
+    var walk = State(farmer);
+    container.AddItem(Fertilizer(1));
+    Assert.Equal(Walk, StateName(farmer));
+    Assert.NotSame(walk, State(farmer));
+
+    while (!container.IsFull())
+      container.AddItem(Fertilizer(1));
+    Assert.Equal(("HelperFarmerFullInventoryState", true, true), (StateName(farmer), farmer.agent.isStopped, farmer.isInventoryFull.Value));
+
+    container.RemoveItemById(container.items.Last().id);
+    Assert.Equal((Walk, false, false), (StateName(farmer), farmer.agent.isStopped, farmer.isInventoryFull.Value));
+  }
+
+  [Fact]
+  public void AFurniturePlacedWhileWalkingMovesTheTargetASecondLater_ADespawnedFarmerLeavesNoHandler()
+  {
+    var farmer = Farmer(Hoe(50));
+    farmer.Activate();
+    Assert.True(Until(() => farmer.currentStateName == Walk));
+    Time.Pass(1);
+    Assert.Equal(0.3f, farmer.agent.destination.y);
+
+    Place(1156);
+    Time.Pass(2);
+    Assert.Equal((Walk, 0f), (StateName(farmer), farmer.agent.destination.y));
+
+    farmer.GetComponent<NetworkObject>().Despawn();
+    Assert.Null(typeof(FurnitureManager).GetField("OnFurniturePlaced", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(FurnitureManager.Instance));
+  }
 }

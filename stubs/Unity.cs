@@ -154,7 +154,7 @@ namespace UnityEngine
 
   public class Behaviour : Component
   {
-    public bool enabled { get; set; } = true;
+    public virtual bool enabled { get; set; } = true;
     public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
   }
 
@@ -263,12 +263,13 @@ namespace UnityEngine
 
 namespace UnityEngine.AI
 {
-  // Walks straight to its destination at its speed while enabled and not stopped.
+  // Walks straight to its destination at its speed while enabled and not stopped; disabling drops the path.
   public class NavMeshAgent : Behaviour
   {
     public float speed = 3.5f;
     public bool isStopped;
     bool hasPath;
+    public override bool enabled { get => base.enabled; set => hasPath &= base.enabled = value; }
     public Vector3 destination { get; private set; }
 
     public bool SetDestination(Vector3 target)

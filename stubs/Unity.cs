@@ -26,8 +26,8 @@ namespace UnityEngine
       copy.transform.SetParent(parent);
       copy.transform.position = position;
       copy.transform.rotation = rotation;
-      foreach (var (from, to) in map)
-        for (var type = from.GetType(); to is Component and not Transform && type != typeof(Component); type = type.BaseType)
+      foreach (var (from, to) in map.Where(pair => pair.Value is Component and not Transform))
+        for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
           foreach (var field in type.GetFields(Members | BindingFlags.DeclaredOnly))
           {
             // What the constructor made (lists, network variables) and events stay the copy's own.

@@ -5,7 +5,7 @@ using Peltelix.HelperFarmer;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
 
-static string Text(string table, string key) => LocalizationSettings.StringDatabase.GetTableAsync(table).Result.GetEntry(key)?.Value ?? key;
+static string Text(string table, string key) => LocalizationSettings.StringDatabase.GetTableAsync(table).WaitForCompletion().GetEntry(key)?.Value ?? key;
 
 GameContent.LoadTables();
 new GameObject("BepInEx_Manager").AddComponent<Plugin>();

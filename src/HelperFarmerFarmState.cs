@@ -9,6 +9,7 @@ namespace Peltelix.HelperFarmer
   public class HelperFarmerFarmState : StateBase<HelperCleanerStateMachine>
   {
     public HelperTaskFarm task;
+    private Coroutine farmCoroutine;
 
     private HelperCleaner Owner => stateMachine.Owner;
 
@@ -39,7 +40,7 @@ namespace Peltelix.HelperFarmer
     {
       Owner.animator.SetBool("Cleanup", true);
       Owner.agent.isStopped = true;
-      Owner.StartCoroutine(FarmGardenBedAfterDelay(task.gardenBed));
+      farmCoroutine = Owner.StartCoroutine(FarmGardenBedAfterDelay(task.gardenBed));
       Owner.transform.DOLookAt(task.gardenBed.transform.position, 0.5f, AxisConstraint.Y);
     }
 
@@ -118,6 +119,9 @@ namespace Peltelix.HelperFarmer
 
     public override void OnExit()
     {
+      // The farming run ends with the state, so it does not act for the state that follows.
+      if (farmCoroutine != null)
+        Owner.StopCoroutine(farmCoroutine);
       // Re-enables the agent here because the nest state turns it off and may be left
       // mid-sequence.
       Owner.agent.enabled = true;

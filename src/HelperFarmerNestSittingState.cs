@@ -56,8 +56,10 @@ namespace Peltelix.HelperFarmer
 
       yield return new WaitForSeconds(jumpDuration);
       Owner.agent.enabled = true;
-      // Passes the task found in the nest so idle moves to it without asking again.
-      stateMachine.ChangeState(new HelperFarmerIdleState(stateMachine, task));
+      // Passes the task found in the nest so idle moves to it without asking again; a helper
+      // deactivated during the jump has already left this state to go home.
+      if (stateMachine.CurrentState == this)
+        stateMachine.ChangeState(new HelperFarmerIdleState(stateMachine, task));
     }
 
     void DoJump(Vector3 endPos)

@@ -51,7 +51,7 @@ namespace Peltelix.HelperFarmer
       LocalizedStringDatabase stringDatabase = LocalizationSettings.StringDatabase;
 
       // Waits synchronously for the table; if the table is missing nothing is injected.
-      StringTable? stringTable = stringDatabase.GetTableAsync(tableCollectionName).Result;
+      StringTable? stringTable = stringDatabase.GetTableAsync(tableCollectionName).WaitForCompletion();
       // An existing key is left untouched so injection happens at most once per key.
       if (stringTable == null || stringTable.GetEntry(key) != null)
         return;

@@ -1,7 +1,9 @@
-// Stand-in for Unity's Localization package: string tables held in memory, by table name.
+// Stand-in for Unity's Localization package: string tables held in memory, by table name, and a
+// table load (Addressables' AsyncOperationHandle) that is done only once it has been waited for.
+using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using UnityEngine.Localization.Tables;
+using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine.Localization.Settings
 {
@@ -13,9 +15,31 @@ namespace UnityEngine.Localization.Settings
   public class LocalizedStringDatabase
   {
     public readonly Dictionary<string, StringTable> tables = new Dictionary<string, StringTable>();
+    readonly Dictionary<string, AsyncOperationHandle<StringTable>> loads = new Dictionary<string, AsyncOperationHandle<StringTable>>();
 
-    public Task<StringTable> GetTableAsync(string tableCollectionName) =>
-      Task.FromResult(tables.GetValueOrDefault(tableCollectionName));
+    public AsyncOperationHandle<StringTable> GetTableAsync(string tableCollectionName) =>
+      loads.TryGetValue(tableCollectionName, out var load) ? load
+        : loads[tableCollectionName] = new AsyncOperationHandle<StringTable>(() => tables.GetValueOrDefault(tableCollectionName));
+  }
+}
+
+namespace UnityEngine.ResourceManagement.AsyncOperations
+{
+  // A load under way: Result is null until it is done.
+  public class AsyncOperationHandle<TObject>
+  {
+    readonly Func<TObject> load;
+    public bool IsDone { get; private set; }
+    public TObject Result { get; private set; }
+
+    public AsyncOperationHandle(Func<TObject> load) => this.load = load;
+
+    public TObject WaitForCompletion()
+    {
+      if (!IsDone)
+        (Result, IsDone) = (load(), true);
+      return Result;
+    }
   }
 }
 

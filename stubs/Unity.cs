@@ -160,7 +160,20 @@ namespace UnityEngine
 
   public class MonoBehaviour : Behaviour
   {
-    public void StartCoroutine(IEnumerator routine) => Time.Resume(this, routine);
+    public Coroutine StartCoroutine(IEnumerator routine)
+    {
+      var coroutine = new Coroutine { routine = routine };
+      Time.Resume(this, coroutine);
+      return coroutine;
+    }
+
+    public void StopCoroutine(Coroutine coroutine) => coroutine.stopped = true;
+  }
+
+  public class Coroutine
+  {
+    internal IEnumerator routine;
+    internal bool stopped;
   }
 
   public class ScriptableObject : Object { }
@@ -194,7 +207,7 @@ namespace UnityEngine
   {
     public static float time, deltaTime = 0.05f;
     internal static readonly List<Behaviour> live = new List<Behaviour>();
-    static readonly List<(MonoBehaviour owner, IEnumerator routine, float at)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
+    static readonly List<(MonoBehaviour owner, Coroutine coroutine, float at)> routines = new List<(MonoBehaviour, Coroutine, float)>();
 
     public static void Pass(float seconds)
     {
@@ -207,15 +220,15 @@ namespace UnityEngine
         {
           routines.Remove(due);
           if (due.owner.gameObject.activeInHierarchy)
-            Resume(due.owner, due.routine);
+            Resume(due.owner, due.coroutine);
         }
       }
     }
 
-    internal static void Resume(MonoBehaviour owner, IEnumerator routine)
+    internal static void Resume(MonoBehaviour owner, Coroutine coroutine)
     {
-      if (routine.MoveNext())
-        routines.Add((owner, routine, time + (routine.Current is WaitForSeconds wait ? wait.seconds : 0)));
+      if (!coroutine.stopped && coroutine.routine.MoveNext())
+        routines.Add((owner, coroutine, time + (coroutine.routine.Current is WaitForSeconds wait ? wait.seconds : 0)));
     }
   }
 

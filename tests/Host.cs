@@ -23,7 +23,7 @@ static class Host
   }
 
   public static string Text(string table, string key) =>
-    LocalizationSettings.StringDatabase.GetTableAsync(table).Result.GetEntry(key)?.Value;
+    LocalizationSettings.StringDatabase.GetTableAsync(table).WaitForCompletion().GetEntry(key)?.Value;
 
   public static GardenBed[] ResetBeds()
   {

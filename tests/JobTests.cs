@@ -102,9 +102,9 @@ public class JobTests : IDisposable
   }
 
   [Fact]
-  public void DeactivatedWhileWalkingItGoesHome_ActivatedOnTheWayItGoesBackToWork()
+  public void DeactivatedWhileWalkingOrFarmingItGoesHome_ActivatedOnTheWayItGoesBackToWork()
   {
-    var farmer = Farmer(Hoe(50));
+    var farmer = Farmer(Hoe(50), Can(10));
     farmer.Activate();
     Assert.True(Until(() => farmer.currentStateName == Walk));
     Assert.Contains(farmer, HelpersManager.Instance.taskList);
@@ -115,6 +115,11 @@ public class JobTests : IDisposable
 
     farmer.Activate();
     Assert.Equal(Walk, StateName(farmer));
+
+    Assert.True(Until(() => farmer.currentStateName == "HelperFarmerFarmState"));
+    farmer.Deactivate();
+    Assert.True(Until(() => farmer.currentStateName == Nest));
+    Assert.Equal((false, 10), (beds[0].isWatered.Value, farmer.containerRef.containerNet.items.Last().charge));
   }
 
   [Fact]

@@ -29,15 +29,15 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
   public class AsyncOperationHandle<TObject>
   {
     readonly Func<TObject> load;
-    public bool IsDone { get; private set; }
+    bool done;
     public TObject Result { get; private set; }
 
     public AsyncOperationHandle(Func<TObject> load) => this.load = load;
 
     public TObject WaitForCompletion()
     {
-      if (!IsDone)
-        (Result, IsDone) = (load(), true);
+      if (!done)
+        (Result, done) = (load(), true);
       return Result;
     }
   }

@@ -15,11 +15,9 @@ namespace UnityEngine.Localization.Settings
   public class LocalizedStringDatabase
   {
     public readonly Dictionary<string, StringTable> tables = new Dictionary<string, StringTable>();
-    readonly Dictionary<string, AsyncOperationHandle<StringTable>> loads = new Dictionary<string, AsyncOperationHandle<StringTable>>();
 
     public AsyncOperationHandle<StringTable> GetTableAsync(string tableCollectionName) =>
-      loads.TryGetValue(tableCollectionName, out var load) ? load
-        : loads[tableCollectionName] = new AsyncOperationHandle<StringTable>(() => tables.GetValueOrDefault(tableCollectionName));
+      new AsyncOperationHandle<StringTable>(() => tables.GetValueOrDefault(tableCollectionName));
   }
 }
 

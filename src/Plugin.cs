@@ -22,7 +22,7 @@ namespace Peltelix.HelperFarmer
     }
   }
 
-  [BepInPlugin("Peltelix.HelperFarmer", "Helper Farmer", "1.0.0")]
+  [BepInPlugin(MyPluginInfo.PLUGIN_GUID, MyPluginInfo.PLUGIN_NAME, MyPluginInfo.PLUGIN_VERSION)]
   public class Plugin : BaseUnityPlugin
   {
     internal static new ManualLogSource Logger;
@@ -30,10 +30,10 @@ namespace Peltelix.HelperFarmer
     private void Awake()
     {
       Logger = base.Logger;
-      Logger.LogInfo($"Plugin Peltelix.HelperFarmer is loaded!");
+      Logger.LogInfo($"Plugin {MyPluginInfo.PLUGIN_GUID} is loaded!");
 
 
-      var harmony = new Harmony("Peltelix.HelperFarmer");
+      var harmony = new Harmony(MyPluginInfo.PLUGIN_GUID);
       // Patch GardenManager
       harmony.PatchAll(typeof(PatchGardenManager_Awake));
 

@@ -79,7 +79,7 @@ namespace Peltelix.HelperFarmer
 
       if (!gardenBed.isWatered.Value)
       {
-        var wateringCanItem = Owner.containerRef.containerNet.items.ToList().FirstOrDefault(item => item.dataId == WATER_CAN_ID);;
+        var wateringCanItem = Owner.containerRef.containerNet.items.ToList().FirstOrDefault(item => item.dataId == WATER_CAN_ID);
         if (wateringCanItem.id != 0)
         {
           ItemManager.Instance.GetItemData(wateringCanItem.dataId, out var itemData);

@@ -182,7 +182,7 @@ namespace Peltelix.HelperFarmer
 
             // The prefab is the cleaner house's, so the Furniture itemData is overwritten here.
             // InstantiateHelper later checks that id to tell the two houses apart.
-            ItemManager.Instance.GetItemData((uint)Utils.FARMER_HOUSE_ID, ref owlHouse.GetComponent<Furniture>().itemData);
+            ItemManager.Instance.GetItemData(Utils.FARMER_HOUSE_ID, ref owlHouse.GetComponent<Furniture>().itemData);
         }
 
         /// <summary>

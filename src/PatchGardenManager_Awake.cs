@@ -189,20 +189,20 @@ namespace Peltelix.HelperFarmer
         /// The parameter types must match the call it replaces. Returning Object keeps the
         /// following cast in the game code valid.
         /// </summary>
-        public static UnityEngine.Object InstantiateHelper(UnityEngine.Object original, Vector3 position, Quaternion rotation, Furniture demo)
+        public static UnityEngine.Object InstantiateHelper(UnityEngine.Object original, Vector3 position, Quaternion rotation, Furniture furniture)
         {
-            HelperBase go = UnityEngine.Object.Instantiate(original, position, rotation) as HelperBase;
+            HelperBase helper = UnityEngine.Object.Instantiate(original, position, rotation) as HelperBase;
 
-            if (demo.itemData.id == Utils.FARMER_HOUSE_ID)
+            if (furniture.itemData.id == Utils.FARMER_HOUSE_ID)
             {
                 // The coat and hood are tinted the same green as the nest.
-                go.transform.Find("HalloweenOwl_Gr/coat_low").gameObject.GetComponent<SkinnedMeshRenderer>().material.color = new Color(0.192f, 1f, 0.086f);
-                go.transform.Find("HalloweenOwl_Gr/hood_low").gameObject.GetComponent<SkinnedMeshRenderer>().material.color = new Color(0.192f, 1f, 0.086f);
-                go.name = "Helper Farmer";
-                go.GetComponent<Interactive>().ObjectTitle = "InteractiveNameHelperFarmer";
+                helper.transform.Find("HalloweenOwl_Gr/coat_low").gameObject.GetComponent<SkinnedMeshRenderer>().material.color = new Color(0.192f, 1f, 0.086f);
+                helper.transform.Find("HalloweenOwl_Gr/hood_low").gameObject.GetComponent<SkinnedMeshRenderer>().material.color = new Color(0.192f, 1f, 0.086f);
+                helper.name = "Helper Farmer";
+                helper.GetComponent<Interactive>().ObjectTitle = "InteractiveNameHelperFarmer";
             }
 
-            return go;
+            return helper;
         }
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static Host;
 
-public class JobTests : IDisposable
+public class HelperFarmerTests : IDisposable
 {
   const string Nest = "HelperFarmerNestSittingState", Walk = "HelperFarmerMoveToState";
   readonly GardenBed[] beds = ResetBeds();
